@@ -83,12 +83,11 @@ namespace 数字电源控制系统_Dll
             {
                 try
                 {
-                    // The stream is fetched on each pass; once the client is closed this throws,
-                    // the empty catch swallows it and the loop spins without end.
+                    // The stream is fetched on each pass; once the client is closed this throws
+                    // ObjectDisposedException, which ends the loop below.
                     NetworkStream streamOut = tcpClientIn.GetStream();
                     int i = streamOut.Read(bytes, 0, bytes.Length);
-                    // A zero-byte read means the peer closed the connection, which is the only way
-                    // this loop ends.
+                    // A zero-byte read means the peer closed the connection.
                     if (i == 0)
                     {
                         break;
@@ -100,6 +99,11 @@ namespace 数字电源控制系统_Dll
                     // twice the byte count.
                     _recv1(str, str.Length);
 
+                }
+                catch (ObjectDisposedException)
+                {
+                    //客户端已关闭，结束接收
+                    break;
                 }
                 catch (Exception)
                 {
