@@ -230,7 +230,8 @@ namespace 数字电源控制系统_Dll
         private void processReceived(SocketAsyncEventArgs e)
         {
             // Only replies of exactly 35 bytes are parsed, matching the highest index (34) read in
-            // AddIPInfoTodataGrid; anything else is ignored but receiving still continues.
+            // AddIPInfoTodataGrid; anything else is ignored. Receiving continues only after a
+            // receive that succeeded, so it stops once its socket is closed.
             if ((e.BytesTransferred > 0) && (e.SocketError == SocketError.Success) && e.BytesTransferred == 35)
             {
                 
@@ -242,7 +243,10 @@ namespace 数字电源控制系统_Dll
             }
 
             /*处理完一次信息继续接受下面信息*/
-            this.StartReceive();
+            if (e.SocketError == SocketError.Success)
+            {
+                this.StartReceive();
+            }
         }
 
         /// <summary>

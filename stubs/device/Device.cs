@@ -1,7 +1,7 @@
 // A stand-in for the device, the four-channel digital light power supply: it is not the device's
 // firmware, only what the library's own frame code needs to talk to.
 //
-// Usage: mono device.exe <tcp-address> <tcp-port>
+// Usage: mono device.exe <address> <tcp-port> <mac, 12 hex digits>
 //
 // TCP frames are ASCII text: '$', a 2-character command, the fields, '*', the checksum (the XOR of
 // the characters between '$' and '*', as 2 hex digits), CR LF. Replies:
@@ -13,6 +13,13 @@
 //   read (35 bytes), to command 01: '$' "01" channel switch(1) mode(2) mode-2 flag(2) brightness(4)
 //     light time(4) light delay(4) twinkle count(4) synchro delay(4) '*' checksum CR LF, the
 //     fields as command 00 last set them for that channel.
+//
+// UDP, on port 1500 of any address: to the 40-byte probe (bytes 00 to 09, four times) it answers
+// the sender with its 35-byte record: MAC (6), firmware version (1), target IP (4), target port
+// (2), its IP in reverse octet order (4), its port low byte first (2), gateway (4), work mode (1),
+// baud (3), port parameters (1), ID (3), mask (4); its IP and port are the TCP ones. A 40-byte frame
+// that begins with its MAC sets bytes 7 to 34 of the record from its bytes 12 to 39, the new IP and
+// port among them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,9 +40,22 @@ namespace Device
         static readonly Dictionary<string, string> Channels = new[] { "01", "02", "03", "04" }
             .ToDictionary(channel => channel, channel => "55A55" + new string('0', 20));
 
+        static readonly byte[] Record = new byte[35];
+
         static void Main(string[] args)
         {
             var listener = new TcpListener(IPAddress.Parse(args[0]), int.Parse(args[1]));
+            for (int i = 0; i < 6; i++)
+                Record[i] = Convert.ToByte(args[2].Substring(i * 2, 2), 16);
+            Record[6] = 0x10;
+            byte[] ip = IPAddress.Parse(args[0]).GetAddressBytes();
+            Array.Reverse(ip);
+            ip.CopyTo(Record, 13);
+            Record[17] = (byte)int.Parse(args[1]);
+            Record[18] = (byte)(int.Parse(args[1]) >> 8);
+            new byte[] { 0x00, 0x25, 0x80, 0x03, 0x00, 0x00, 0x01, 255, 255, 255, 0 }.CopyTo(Record, 24);
+            var udp = new UdpClient(new IPEndPoint(IPAddress.Any, 1500));
+            new Thread(() => ServeUdp(udp)) { IsBackground = true }.Start();
             listener.Start();
             Console.WriteLine("device stand-in listening on " + listener.LocalEndpoint);
             while (true)
@@ -71,6 +91,24 @@ namespace Device
                 // the caller dropped the connection
             }
             client.Close();
+        }
+
+        static void ServeUdp(UdpClient udp)
+        {
+            while (true)
+            {
+                var sender = new IPEndPoint(IPAddress.Any, 0);
+                byte[] frame = udp.Receive(ref sender);
+                if (frame.Length != 40)
+                    continue;
+                lock (Record)
+                {
+                    if (frame.Select((b, i) => b == i % 10).All(same => same))
+                        udp.Send(Record, Record.Length, sender);
+                    else if (frame.Take(6).SequenceEqual(Record.Take(6)))
+                        Array.Copy(frame, 12, Record, 7, 28);
+                }
+            }
         }
 
         static string Answer(string frame)
