@@ -268,19 +268,19 @@ namespace 数字电源控制系统
         {
             if(this.ChanleOne)
             {
-
+                CH1_Send_Click(sender, e);
             }
             if(this.ChanleTwo)
             {
-                
+                CH2_Send_Click(sender, e);
             }
             if(this.ChanleThree)
             {
-               
+                CH3_Send_Click(sender, e);
             }
             if(this.ChanleFour)
             {
-               
+                CH4_Send_Click(sender, e);
             }
         }
 
