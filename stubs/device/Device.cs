@@ -138,18 +138,10 @@ namespace Device
                         break;
                     case "01":
                         return Frame("01" + channel + Channels[channel]);
-                    case "04":
-                        if (fields.Length != 3 || (fields[2] != 'A' && fields[2] != '5'))
-                            return Frame("00" + channel + "04");
-                        Channels[channel] = fields[2] + Channels[channel].Substring(1);
-                        break;
-                    case "05":
-                        if (fields.Length != 4)
-                            return Frame("00" + channel + "01");
-                        Channels[channel] = Channels[channel].Substring(0, 5) + "00" + fields.Substring(2) + Channels[channel].Substring(9);
-                        break;
                     case "02":
                     case "03":
+                    case "04":
+                    case "05":
                         break;
                     default:
                         return Frame("00" + channel + "01");
