@@ -49,14 +49,14 @@ namespace 数字电源控制系统_Dll
                 tbxPort = tbxPortIn;
 
                 IPEndPoint endPoint = new IPEndPoint(address, port);
-                // A new TcpClient is made on every call and the old one is not closed here; the
-                // receive thread is bound to the instance passed to Start.
+                // A new TcpClient is made on every call and the old one is closed here, which ends
+                // its receive thread; each thread is bound to the instance passed to Start.
+                if (this.tcpClient != null) this.tcpClient.Close();
                 this.tcpClient = new TcpClient();
                 tcpClient.Connect(endPoint);
 
-                // Each successful connect starts its own background receive thread, so repeated
-                // reconnects leave one thread per client until its read returns zero or the
-                // process ends.
+                // Each successful connect starts its own background receive thread, which ends
+                // when its client is closed or its connection is lost.
                 Thread th = new Thread(ReceiveThread);
                 th.IsBackground = true;
                 th.Start(tcpClient);
@@ -84,7 +84,8 @@ namespace 数字电源控制系统_Dll
                 try
                 {
                     // The stream is fetched on each pass; once the client is closed this throws
-                    // ObjectDisposedException, which ends the loop below.
+                    // ObjectDisposedException, and a lost connection makes Read throw IOException;
+                    // both end the loop below.
                     NetworkStream streamOut = tcpClientIn.GetStream();
                     int i = streamOut.Read(bytes, 0, bytes.Length);
                     // A zero-byte read means the peer closed the connection.
@@ -103,6 +104,11 @@ namespace 数字电源控制系统_Dll
                 catch (ObjectDisposedException)
                 {
                     //客户端已关闭，结束接收
+                    break;
+                }
+                catch (System.IO.IOException)
+                {
+                    //连接已断开，结束接收
                     break;
                 }
                 catch (Exception)

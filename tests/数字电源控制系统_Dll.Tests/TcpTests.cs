@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO.Ports;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
@@ -120,6 +122,26 @@ namespace 数字电源控制系统_Dll.Tests
         public void receive_thread_ends_after_unconnect()
         {
             dll.UnconnectTCP();
+            AssertIdle();
+        }
+
+        [Fact]
+        public void receive_thread_ends_when_the_peer_resets_the_connection()
+        {
+            var listener = new TcpListener(IPAddress.Parse(Environment.GetEnvironmentVariable("TEST_HOST")), 0);
+            listener.Start();
+            Assert.True(dll.connectTCPIP(Environment.GetEnvironmentVariable("TEST_HOST"),
+                ((IPEndPoint)listener.LocalEndpoint).Port));
+            Socket peer = listener.AcceptSocket();
+            peer.LingerState = new LingerOption(true, 0);
+            peer.Close();
+            listener.Stop();
+            AssertIdle();
+        }
+
+        /// <summary>No thread of this process is left spinning.</summary>
+        static void AssertIdle()
+        {
             Thread.Sleep(200);
             var process = Process.GetCurrentProcess();
             TimeSpan cpu = process.TotalProcessorTime;
@@ -127,7 +149,7 @@ namespace 数字电源控制系统_Dll.Tests
             Thread.Sleep(1000);
             process.Refresh();
             double ratio = (process.TotalProcessorTime - cpu).TotalMilliseconds / wall.ElapsedMilliseconds;
-            Assert.True(ratio < 0.3, "CPU time / wall time after UnconnectTCP: " + ratio);
+            Assert.True(ratio < 0.3, "CPU time / wall time: " + ratio);
         }
 
         [Fact]
