@@ -27,7 +27,7 @@ namespace 数字电源控制系统_Dll
 
         /// <summary>
         /// Both ends use port 1500; binding fails if another socket on the same address already
-        /// holds it.
+        /// holds it, and the search then skips that address.
         /// </summary>
         private static int LocalPort = 1500;
         private static int RemotePort = 1500;
@@ -45,13 +45,14 @@ namespace 数字电源控制系统_Dll
         private int nipIndex = 0;
         DispatcherTimer dTimerFind = new DispatcherTimer();
         /// <summary>
-        /// Addresses are only ever appended, so calling FindAllClient again adds duplicates and
-        /// attaches a second Tick handler.
+        /// Each FindAllClient call lists the addresses anew and probes them from the first.
         /// </summary>
         List<UnicastIPAddressInformation> list_ip = new List<UnicastIPAddressInformation>();
 
         internal void FindAllClient()
         {
+            list_ip.Clear();
+            nipIndex = 0;
             List<NetworkInterface> networks = findNetwork();
             if (networks.Count == 0)//网络未连接
             {
@@ -71,6 +72,7 @@ namespace 数字电源控制系统_Dll
                     }
                 }
             }
+            dTimerFind.Tick -= new EventHandler(dTimerFind_Tick);
             dTimerFind.Tick += new EventHandler(dTimerFind_Tick);
             // One local address is probed every 200 ms, which leaves a window for replies to
             // arrive before the socket is replaced.
@@ -80,8 +82,7 @@ namespace 数字电源控制系统_Dll
 
         private void dTimerFind_Tick(object sender, EventArgs e)
         {
-            // Stops after the last address; nipIndex is never reset, so a later search probes
-            // nothing unless the object is new.
+            // Stops after the last address; FindAllClient resets nipIndex for a later search.
             if (nipIndex >= list_ip.Count)
             {
                 dTimerFind.Stop();
@@ -95,11 +96,18 @@ namespace 数字电源控制系统_Dll
             }
 
             IPAddress ipLocal = list_ip[nipIndex].Address;
-            UDPListen(ipLocal);
-            // LocalIP is recorded so that each parsed reply is tagged with the adapter it came
-            // through.
-            this.LocalIP = ipLocal;
-            SendFindCommand();
+            try
+            {
+                UDPListen(ipLocal);
+                // LocalIP is recorded so that each parsed reply is tagged with the adapter it came
+                // through.
+                this.LocalIP = ipLocal;
+                SendFindCommand();
+            }
+            catch (SocketException)
+            {
+                //该地址的端口已被占用，跳过
+            }
             nipIndex++;
         }
 

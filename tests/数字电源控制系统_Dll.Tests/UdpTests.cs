@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Net;
+using System.Net.Sockets;
 using System.Windows.Threading;
 using Xunit;
 
@@ -17,7 +18,8 @@ namespace 数字电源控制系统_Dll.Tests
 
         /// <summary>
         /// Runs a search on this thread's Dispatcher (the DispatcherTimer of a 数字电源控制系统_Dll
-        /// ticks only on the thread that created it) until a record arrives or five seconds pass.
+        /// ticks only on the thread that created it) until a record arrives or five seconds pass;
+        /// null if none came.
         /// </summary>
         IPBlock Search(数字电源控制系统_Dll dll)
         {
@@ -37,8 +39,7 @@ namespace 数字电源控制系统_Dll.Tests
             };
             timer.Start();
             Dispatcher.PushFrame(frame);
-            Assert.True(found.TryDequeue(out block), "no adapter found");
-            return block;
+            return found.TryDequeue(out block) ? block : null;
         }
 
         [Fact]
@@ -47,7 +48,17 @@ namespace 数字电源控制系统_Dll.Tests
             var dll = new 数字电源控制系统_Dll();
             DelegateRecvfromUDPClient recv = found.Enqueue;
             dll.RegistEvent2(ref recv);
+            // 端口被占用的地址被跳过. This comes first, while no socket of the library holds port
+            // 1500. Mono sets ReuseAddress on every socket; without it, the port is this one's alone.
+            using (var taken = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                taken.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, false);
+                taken.Bind(new IPEndPoint(IPAddress.Parse(Environment.GetEnvironmentVariable("TEST_HOST")), 1500));
+                Assert.Null(Search(dll));
+            }
+
             IPBlock block = Search(dll);
+            Assert.NotNull(block);
             Assert.Equal(Environment.GetEnvironmentVariable("DEVICE_MAC"), block.Mac_Address);
             Assert.Equal(Environment.GetEnvironmentVariable("DEVICE_HOST"), block.IP_Address);
             Assert.Equal(Environment.GetEnvironmentVariable("DEVICE_PORT"), block.Port_Address);
