@@ -50,8 +50,6 @@ namespace 数字电源控制系统_Dll
                     default:
                         break;
                 }
-                // Every branch assigns result, so any empty field makes the method return false.
-                result = true;
             }
             else
             {

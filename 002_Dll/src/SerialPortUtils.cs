@@ -154,9 +154,9 @@ namespace 数字电源控制系统_Dll
         private static void comm_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
 
-            int length = sp.BytesToRead;
-            // Reads all bytes that are waiting; a reply longer than 1024 bytes in total overflows
-            // buffer and Array.Copy throws.
+            // Reads the bytes that are waiting, at most the space left in buffer; the rest stay
+            // in the driver until the next send discards them.
+            int length = Math.Min(sp.BytesToRead, buffer.Length - numTotal);
             sp.Read(tempBbuffer, 0, length); //阻塞式读取,读了之后会把缓存区清空,因此需要一个缓冲区      
             Array.Copy(tempBbuffer, 0, buffer, numTotal, length);
             sp.DiscardOutBuffer();

@@ -159,6 +159,10 @@ namespace 数字电源控制系统_Dll.Tests
             dll.UpdateSerialPort(ref list);
             Assert.Equal(SerialPort.GetPortNames().OrderBy(name => name), list);
             Assert.False(dll.openSerialPort("/dev/no-such-port", "9600", "1", "None", "8"));
+
+            // 波特率为空
+            string bau = "", stop = "1", check = "None", data = "8";
+            Assert.False(SerialPortSource.TransferData(ref bau, ref stop, ref check, ref data));
         }
     }
 }
