@@ -208,11 +208,11 @@ namespace 数字电源控制系统_Dll
         /// <returns></returns>
         public static byte[] strToToHexByte(string hexString)
         {
-            // An odd-length input is padded with a space, so the final Convert.ToByte throws
-            // rather than reading a half byte.
+            // An odd-length input is padded with a trailing "0", so the last digit is read as the
+            // high half of a byte.
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)
-                hexString += " ";
+                hexString += "0";
             byte[] returnBytes = new byte[hexString.Length / 2];
             for (int i = 0; i < returnBytes.Length; i++)
             {
