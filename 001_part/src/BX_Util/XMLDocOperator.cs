@@ -7,9 +7,10 @@ using 数字电源控制系统;
 namespace BX_Util
 {
     /// <summary>
-    /// Reads and writes config.xml in the application base directory. Each child of Root has a name
-    /// attribute. That name is a channel id such as "ch1", or the marker "true" or "false", which
-    /// chooses between default and per-channel values.
+    /// Reads and writes config.xml in the application base directory. Each child element of Root
+    /// has a name attribute; comments beside them are passed over. That name is a channel id such
+    /// as "ch1", or the marker "true" or "false", which chooses between default and per-channel
+    /// values.
     /// </summary>
     public class XMLDocOperator
     {
@@ -41,7 +42,7 @@ namespace BX_Util
             try
             {
                 xmlDoc.Load(pathDir + "config.xml");
-                XmlNodeList nodeLists = xmlDoc.SelectSingleNode("Root").ChildNodes;
+                XmlNodeList nodeLists = xmlDoc.SelectSingleNode("Root").SelectNodes("*");
                 XmlElement xe;
                 foreach (XmlNode xn in nodeLists)
                 {
@@ -82,7 +83,7 @@ namespace BX_Util
             try
             {
                 xmlDoc.Load(pathDir + "config.xml");
-                XmlNodeList nodeLists = xmlDoc.SelectSingleNode("Root").ChildNodes;
+                XmlNodeList nodeLists = xmlDoc.SelectSingleNode("Root").SelectNodes("*");
                 XmlElement xe;
                 foreach (XmlNode xn in nodeLists)
                 {
@@ -159,7 +160,7 @@ namespace BX_Util
             try
             {
                 xmlDoc.Load(pathDir + "config.xml");
-                XmlNodeList nodeLists = xmlDoc.SelectSingleNode("Root").ChildNodes;
+                XmlNodeList nodeLists = xmlDoc.SelectSingleNode("Root").SelectNodes("*");
                 XmlElement xe;
                 foreach (XmlNode xn in nodeLists)
                 {
