@@ -262,15 +262,19 @@ namespace 数字电源控制系统
                 //对流标记为已处理
                 setSuperFlow = true;
             }
-            // Any event whose running total matches none of the expected reply lengths closes the
-            // port, including an event that delivers only the first part of a reply.
-            if (!setSuperFlow)
+            // Only a running total past 27, the longest expected reply, that matched none of the
+            // reply lengths closes the port; a shorter total waits for the rest of its reply. This
+            // runs on the serial thread, so the message is shown through the window's dispatcher.
+            if (!setSuperFlow && StandSerialClass.numTotal > 27)
             {
                 if (sp != null && sp.IsOpen)
                 {
                     sp.Close();
                 }
-                MessageBox.Show(StandSerialClass.mainwin,"通信故障重新打开串口");
+                StandSerialClass.mainwin.Dispatcher.Invoke(new Action(() =>
+                {
+                    MessageBox.Show(StandSerialClass.mainwin,"通信故障重新打开串口");
+                }));
 
             }
         }
