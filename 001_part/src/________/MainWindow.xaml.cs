@@ -116,13 +116,14 @@ namespace 数字电源控制系统
         }
         private void InitalStopBit()
         {
-            // "None" is listed first, so index 1 makes one stop bit the default.
-            string[] stopArry = { "None", "1", "1.5", "2" };
+            // A serial port always has a stop bit, so "None" is not offered; index 0 makes one stop
+            // bit the default.
+            string[] stopArry = { "1", "1.5", "2" };
             for (int i = 0; i < stopArry.Length; i++)
             {
                 this.StopBit.Items.Add(stopArry[i]);
             }
-            this.StopBit.SelectedIndex = 1;
+            this.StopBit.SelectedIndex = 0;
         }
         private void InitalDataBit()
         {
@@ -619,8 +620,8 @@ namespace 数字电源控制系统
         }
         /// <summary>
         /// Converts the text boxes into the ASCII-hex fields of ds. SendFlag is true only when the
-        /// period parses as a number. With the default "false" it never parses, so the send buttons
-        /// show an error instead of sending.
+        /// period parses as a number above 0. With the default "false" it never parses, so the send
+        /// buttons show an error instead of sending.
         /// </summary>
         private void FullData(ref DataSource ds,string bright,string triggerDelay,string sendDelay,string period="false")
         {
@@ -632,7 +633,7 @@ namespace 数字电源控制系统
             UtilConverter.Sting2ASCII(sendDelay, out strSendDelay);
             ds.LightTime = strSendDelay;
             double temperiod;
-            if (double.TryParse(period, out temperiod))
+            if (double.TryParse(period, out temperiod) && temperiod > 0)
             {
                 // The period box is turned into a frequency-like count as 100000 divided by the
                 // entered value, then cut down to an int. For example, 50 gives 2000 and 3 gives
