@@ -405,7 +405,6 @@ namespace 数字电源控制系统
 
 
                 }
-                value = true;
             }
             else
             {

@@ -204,7 +204,7 @@ namespace 数字电源控制系统
         {
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)
-                hexString += " ";
+                hexString += "0";
             Byte[] returnBytes = new Byte[hexString.Length / 2];
             for (int i = 0; i < returnBytes.Length; i++)
                 returnBytes[i] = Convert.ToByte(hexString.Substring(i * 2, 2), 16);
