@@ -72,7 +72,7 @@ namespace 数字电源控制系统
                     sp.DtrEnable = true;
                     sp.RtsEnable = true;
 
-                    sp.ReadTimeout = -1;
+                    sp.ReadTimeout = SerialPort.InfiniteTimeout;
                     sp.DataReceived += comm_DataReceived;
                 }
                 catch (Exception e)
@@ -107,7 +107,7 @@ namespace 数字电源控制系统
                     sp.DtrEnable = true;
                     sp.RtsEnable = true;
 
-                    sp.ReadTimeout = -1;
+                    sp.ReadTimeout = SerialPort.InfiniteTimeout;
                     sp.DataReceived += comm_DataReceived;
                 }
                 catch (Exception e)

@@ -79,8 +79,8 @@ namespace 数字电源控制系统
                     sp.ReceivedBytesThreshold = 1;
                     sp.DtrEnable = true;
                     sp.RtsEnable = true;
-                    // -1 is SerialPort.InfiniteTimeout, so a blocking Read waits indefinitely.
-                    sp.ReadTimeout = -1;
+                    // A blocking Read waits indefinitely.
+                    sp.ReadTimeout = SerialPort.InfiniteTimeout;
                     //串口处理器
                     sp.DataReceived += new SerialDataReceivedEventHandler(comm_DataReceived);
                 }
@@ -125,7 +125,7 @@ namespace 数字电源控制系统
                     sp.ReceivedBytesThreshold = 1;
                     sp.DtrEnable = true;
                     sp.RtsEnable = true;
-                    sp.ReadTimeout = -1;
+                    sp.ReadTimeout = SerialPort.InfiniteTimeout;
                     //串口处理器
                     sp.DataReceived += new SerialDataReceivedEventHandler(comm_DataReceived);
                 }

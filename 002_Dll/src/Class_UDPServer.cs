@@ -203,7 +203,7 @@ namespace 数字电源控制系统_Dll
             my_socket.Bind(serverep);
 
             /*设置监听ip*/
-            m_GroupAddress_S = IPAddress.Parse("255.255.255.255");
+            m_GroupAddress_S = IPAddress.Broadcast;
             m_RemoteEP = new IPEndPoint(m_GroupAddress_S, RemotePort);
             receivebuffer = new byte[1024];
             ReceiveSocketArgs = new SocketAsyncEventArgs();
@@ -483,7 +483,7 @@ namespace 数字电源控制系统_Dll
                 UDPListen(LocalIPIn);
 
                 SendSocketArgs.SetBuffer(buffer, 0, nlen);
-                m_GroupAddress_S = IPAddress.Parse("255.255.255.255");
+                m_GroupAddress_S = IPAddress.Broadcast;
 
                 m_RemoteEP = new IPEndPoint(m_GroupAddress_S, RemotePort);
                 SendSocketArgs.RemoteEndPoint = m_RemoteEP;

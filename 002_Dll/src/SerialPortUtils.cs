@@ -97,7 +97,7 @@ namespace 数字电源控制系统_Dll
                     sp.ReceivedBytesThreshold = 1;
                     sp.DtrEnable = true;
                     sp.RtsEnable = true;
-                    sp.ReadTimeout = -1;
+                    sp.ReadTimeout = SerialPort.InfiniteTimeout;
                     // The handler is attached on each open of a new SerialPort object, so it fires
                     // once per port.
                     sp.DataReceived += new SerialDataReceivedEventHandler(comm_DataReceived);
@@ -135,7 +135,7 @@ namespace 数字电源控制系统_Dll
                     sp.ReceivedBytesThreshold = 1;
                     sp.DtrEnable = true;
                     sp.RtsEnable = true;
-                    sp.ReadTimeout = -1;
+                    sp.ReadTimeout = SerialPort.InfiniteTimeout;
                     sp.DataReceived += new SerialDataReceivedEventHandler(comm_DataReceived);
                 }
                 catch (System.Exception)
