@@ -51,8 +51,7 @@ namespace 数字电源控制系统
                 sp.Close();
             }
             sp = new SerialPort(portName, baudRate);
-            bool value = OpenSerialPort(baudRate, DataBit, check, stopBit);
-            return value;
+            return OpenSerialPort(baudRate, DataBit, check, stopBit);
         }
 
         private static bool OpenSerialPort()
@@ -257,11 +256,10 @@ namespace 数字电源控制系统
             Program.TempStr = Program.TempStr.Replace(" ", "");
             string str = string.Empty;
             Program.TempByte = new byte[Program.TempStr.Length / 2];
-            int length = Program.TempStr.Length / 2;
             for (int j = 0; j < Program.TempStr.Length / 2; j++)
             {
                 str = Program.TempStr.Substring(j * 2, 2);
-                byte.TryParse(str, System.Globalization.NumberStyles.HexNumber, null as IFormatProvider, out Program.TempByte[j]);
+                byte.TryParse(str, System.Globalization.NumberStyles.HexNumber, null, out Program.TempByte[j]);
             }
             if (sp != null && sp.IsOpen)
             {

@@ -87,8 +87,7 @@ namespace 数字电源控制系统
         {
 
             // end is a length, not an index.
-            string rev = strData.Substring(start, @end);
-            return rev;
+            return strData.Substring(start, end);
         }
         /// <summary>
         /// 16进制数据，转换为整形
@@ -103,8 +102,7 @@ namespace 数字电源控制系统
             HexToASCII(ref hexString, out upperReVal);
             if (upperReVal != "")
             {
-                int value = int.Parse(upperReVal);
-                return value;
+                return int.Parse(upperReVal);
             }
             return -1;
 
@@ -148,8 +146,7 @@ namespace 数字电源控制系统
                 {
                     str_va = "" + sum;
                 }
-                string value_hex = "";
-                value_hex = IntToHex(str_va, 2);
+                string value_hex = IntToHex(str_va, 2);
 
                 ASCITOHex(value_hex, out check);
 
@@ -195,7 +192,6 @@ namespace 数字电源控制系统
         /// <param name="str">参数</param>
         public static void Int2ASCII(int value, out string str)
         {
-            str = "";
             char reverse = (char)value;
             str = "" + reverse;
         }
@@ -220,7 +216,6 @@ namespace 数字电源控制系统
         public static void Bindery2HexString(string BindyString, out string HexString)
         {
 
-            HexString = "";
             HexString = string.Format("{0:x}", Convert.ToInt32(BindyString, 2)); //default
 
 
@@ -233,7 +228,6 @@ namespace 数字电源控制系统
         /// <param name="intValue">参数</param>
         public static void Bindy2Int(string BindyString, out int intValue)
         {
-            intValue = -1;
             intValue = System.Convert.ToInt32(BindyString, 2);
         }
 

@@ -199,8 +199,6 @@ namespace 数字电源控制系统_Dll
 
             Program.TempByte = new byte[Program.TempStr.Length / 2];
 
-            int StrNum = Program.TempStr.Length / 2;
-
             for (int m = 0; m < Program.TempStr.Length / 2; m++)
             {
                 PluswStr = Program.TempStr.Substring(m * 2, 2);

@@ -264,11 +264,9 @@ namespace 数字电源控制系统_Dll
         /// <returns></returns>
         private string getstringFromBCD(byte p)
         {
-            string tempStr = null;
             string[] strArray = new string[]{"0","1","2","3","4","5","6","7",
                                              "8","9","A","B","C","D","E","F"};
-            tempStr = strArray[p];
-            return tempStr;
+            return strArray[p];
         }
 
         /// <summary>

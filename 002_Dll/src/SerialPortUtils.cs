@@ -210,7 +210,6 @@ namespace 数字电源控制系统_Dll
                 string PluswStr = string.Empty;
 
                 Program.TempByte = new byte[Program.TempStr.Length / 2];
-                int StrNum = Program.TempStr.Length / 2;
 
 
                 for (int m = 0; m < Program.TempStr.Length / 2; m++)
@@ -248,17 +247,9 @@ namespace 数字电源控制系统_Dll
         {
             string[] ports = SerialPort.GetPortNames();
             //获取指定计算机的串口名称，用于给验证绑定的数据源
-            portsValue = new string[ports.Count()];
             // portsValue points to the same array as ports, so sorting ports below also sorts
             // portsValue.
             portsValue = ports;
-
-            int tempI = 0;
-            foreach (string port in ports)
-            {
-                portsValue[tempI] = port;
-                tempI++;
-            }
             //使用 Array.Sort<T>(T[]) 方法对 ports 数组进行排序，以便串口按顺序显示
             Array.Sort(ports);
             foreach (string port in ports)

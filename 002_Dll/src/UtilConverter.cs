@@ -94,8 +94,7 @@ namespace 数字电源控制系统_Dll
         public static string DivisonStr(string strData,int start,int end)
         {
             // The third argument is a length, not an end index; out-of-range values throw.
-            string strValue = strData.Substring(start, end);
-            return strValue;   
+            return strData.Substring(start, end);
         }
 
         /// <summary>
@@ -112,8 +111,7 @@ namespace 数字电源控制系统_Dll
             {
                 // int.Parse throws on non-decimal text, so this returns -1 only for empty input,
                 // not for bad input.
-                int value = int.Parse(temp);
-                return value;
+                return int.Parse(temp);
             }
             return -1;
         }
@@ -147,8 +145,7 @@ namespace 数字电源控制系统_Dll
                 else
                     temp = "" + iChar;
                 //字符串转化为16进制
-                string str1 = "";
-                str1 = UtilConverter.IntToHex(temp, 2);
+                string str1 = UtilConverter.IntToHex(temp, 2);
                 //16进制转化为ASCII字符
                 ASCITOHex(str1, out check);
             }
@@ -196,7 +193,6 @@ namespace 数字电源控制系统_Dll
         /// <param name="str">转化成ASCII字符串</param>
         public static void Int2ASCII(int value,out string str)
         {
-            str = "";
             char c = (char)value;
             str = c + "";
         }
@@ -228,7 +224,6 @@ namespace 数字电源控制系统_Dll
         /// <param name="HexString">16进制字符串</param>
         public static void Bindery2HexString( string BindyString,out string HexString)
         {
-            HexString = "";
             HexString = string.Format("{0:x}", Convert.ToInt32(BindyString, 2));
         }
 
@@ -239,7 +234,6 @@ namespace 数字电源控制系统_Dll
         /// <param name="intValue"></param>
         public static void Bindy2Int(string BindyString,out int intValue)
         {
-            intValue = -1;
             intValue = Convert.ToInt32(BindyString, 2);
         }
 

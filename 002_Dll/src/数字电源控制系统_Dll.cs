@@ -285,8 +285,7 @@ namespace 数字电源控制系统_Dll
 
             dataSource.CHNum = strCh;
             string control = "03";          //软件触发
-            string str=dataSource.ToOrderString_softwareTrigger(control);
-            return str;
+            return dataSource.ToOrderString_softwareTrigger(control);
         }
 
         /// <summary>
@@ -306,8 +305,7 @@ namespace 数字电源控制系统_Dll
             dataSource.synchroDelay = synchroDelay.ToString();
             dataSource.wordMode = wordMode;
             dataSource.eleCurrentMode = eleCurrentMode;
-            string str = dataSource.ToOrderString();
-            return str;
+            return dataSource.ToOrderString();
         }
         /// <summary>
         /// 数据发送（发送读取控制命令）
@@ -318,8 +316,6 @@ namespace 数字电源控制系统_Dll
             try
             {
                 DataSource.isRead = true;
-                DataSource dataSource = new DataSource();
-                dataSource.CHNum = strCh;
                 // Only the channel number goes into the read request; the other settings are not
                 // used.
                 DataSource.ToOrderRead(ref strCh, out strValue);
@@ -341,7 +337,6 @@ namespace 数字电源控制系统_Dll
         {
             try
             {
-                DataSource dataSource = new DataSource();
                 // Reply layout in hex-of-ASCII: each field's length is twice its character count,
                 // e.g. 8 hex digits hold a 4-character value.
                 string str1 = UtilConverter.DivisonStr(str, 2, 4);           //通道号 截取2位，总长2位
@@ -480,8 +475,7 @@ namespace 数字电源控制系统_Dll
             string str00 = str2 + str3;
             UtilConverter.GetCheckNum(str00, out check);
 
-            string str9 = str1 + str2 + str3 + str4 + check+"0D0A";
-            return str9;
+            return str1 + str2 + str3 + str4 + check+"0D0A";
         }
 
 
@@ -740,9 +734,7 @@ namespace 数字电源控制系统_Dll
                 stringHexPort = sb.ToString();
             }
             //16进制转字节
-            byte[] bytes7_8 = new byte[2];
-            bytes7_8 = getHexData(stringHexPort);
-            return bytes7_8;
+            return getHexData(stringHexPort);
         }
 
         /// <summary>
@@ -819,8 +811,7 @@ namespace 数字电源控制系统_Dll
             DataSource dataSource = new DataSource();
             dataSource.CHNum = strCh;
             string control = "04";          //开关命令
-            string str = dataSource.ToOrderString_switch(control, bOpen);
-            return str;
+            return dataSource.ToOrderString_switch(control, bOpen);
         }
 
         /// <summary>
@@ -834,8 +825,7 @@ namespace 数字电源控制系统_Dll
             string control = "05";
             dataSource.CHNum = strCh;
             dataSource.Bright = Bright.ToString();
-            string str = dataSource.ToOrderString_light(control);
-            return str;
+            return dataSource.ToOrderString_light(control);
         }
     }
 }

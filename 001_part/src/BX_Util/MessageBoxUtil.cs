@@ -11,8 +11,7 @@ namespace BX_Util
         /// </summary>
         public static MessageBoxResult MessageFourArgs(string messageText = "默认", string caption = "信息", MessageBoxButton button = MessageBoxButton.YesNoCancel, MessageBoxImage waring = MessageBoxImage.Asterisk)
         {
-            MessageBoxResult result = MessageBox.Show(messageText, caption, button, waring);
-            return result;
+            return MessageBox.Show(messageText, caption, button, waring);
 
 
         }

@@ -47,7 +47,6 @@ namespace BX_Util
                 foreach (XmlNode xn in nodeLists)
                 {
                     xe = (XmlElement)xn;
-                    String valueUsed = xe.GetAttribute("name");
                     if (xe.GetAttribute("name") == "true")
                     {
                         xe.SetAttribute("name", "false");
@@ -88,7 +87,6 @@ namespace BX_Util
                 foreach (XmlNode xn in nodeLists)
                 {
                     xe = (XmlElement)xn;
-                    String valueUser = xe.GetAttribute("name");
                     if (xe.GetAttribute("name") == "false")
                     {
                         IsReadyed = true;
@@ -165,7 +163,6 @@ namespace BX_Util
                 foreach (XmlNode xn in nodeLists)
                 {
                     xe = (XmlElement)xn;
-                    String valueUsed = xe.GetAttribute("name");
 
                     if (xe.GetAttribute("name") == "false")
                     {
@@ -196,11 +193,8 @@ namespace BX_Util
             // "2", even empty, becomes 3. Over sets the static DataSource.eleCurrentMode, which is
             // shared by every channel. Unknown tags are ignored.
             XmlNodeList childs = xe.ChildNodes;
-            XmlNode xn;
-            foreach (XmlNode xn_Loopvariable in childs)
+            foreach (XmlNode xn in childs)
             {
-                xn = xn_Loopvariable;
-                String name = xn.Name;
                 if (xn.Name == "Soft")
                 {
                     if (xn.InnerText == "1")
@@ -229,15 +223,15 @@ namespace BX_Util
                 }
                 if (xn.Name == "Light")
                 {
-                    ds.Bright = xn.InnerText.ToString();
+                    ds.Bright = xn.InnerText;
                 }
                 if (xn.Name == "Time")
                 {
-                    ds.LightTime = xn.InnerText.ToString();
+                    ds.LightTime = xn.InnerText;
                 }
                 if (xn.Name == "Delay")
                 {
-                    ds.TriggleDelayTime = xn.InnerText.ToString();
+                    ds.TriggleDelayTime = xn.InnerText;
                 }
                 if (xn.Name == "Over")
                 {
@@ -273,11 +267,8 @@ namespace BX_Util
         private static void SetValueConfig(ref DataSource ds, ref XmlElement xe)
         {
             XmlNodeList childs = xe.ChildNodes;
-            XmlNode xn;
-            foreach (XmlNode xn_Loopvariable in childs)
+            foreach (XmlNode xn in childs)
             {
-                xn = xn_Loopvariable;
-                String name = xn.Name;
                 if (xn.Name == "Soft")
                 {
                     if (ds.controlModle)
