@@ -1684,7 +1684,7 @@ namespace 数字电源控制系统
         private void ResumeConfig_Click(object sender, RoutedEventArgs e)//恢复默认设置
         {
 
-            XMLDocOperator.ResumeConfonfig();
+            XMLDocOperator.ResumeConfig();
 
         }
         #endregion

@@ -148,7 +148,7 @@ namespace 数字电源控制系统
         private static void comm_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             //流是否已处理
-            bool setSuperFlow = false;
+            bool handled = false;
 
             // ReceivedBytesThreshold is 1, so this handler can run once per byte; toRead may be
             // zero if another event already drained the input.
@@ -196,7 +196,7 @@ namespace 数字电源控制系统
                 StandSerialClass.strData.Clear();
                 
                 //对流标记为已处理
-                setSuperFlow = true;
+                handled = true;
             }
             //读配置模式返回的数据
             if (StandSerialClass.numTotal == 12 && !DataSource.isRead)
@@ -222,7 +222,7 @@ namespace 数字电源控制系统
                     DealConfig.SetOrder = false;
                 }
                 //对流标记为已处理
-                setSuperFlow = true;
+                handled = true;
             }
             //读超电流启动返回的数据
             if (StandSerialClass.numTotal == 10 && DataSource.isRead && DealConfig.Trigger)
@@ -241,7 +241,7 @@ namespace 数字电源控制系统
                 DealConfig.JudgeSuperFlow(strData.ToString());
                 strData.Clear();
                 //对流标记为已处理
-                setSuperFlow = true;
+                handled = true;
             }
             //读设置超电流返回值
             if (StandSerialClass.numTotal == 10 && !DataSource.isRead && DataSource.eleCurrentMode)
@@ -260,12 +260,12 @@ namespace 数字电源控制系统
                 DealConfig.JudgeSetSuperFlow(strData.ToString());
                 strData.Clear();
                 //对流标记为已处理
-                setSuperFlow = true;
+                handled = true;
             }
             // Only a running total past 27, the longest expected reply, that matched none of the
             // reply lengths closes the port; a shorter total waits for the rest of its reply. This
             // runs on the serial thread, so the message is shown through the window's dispatcher.
-            if (!setSuperFlow && StandSerialClass.numTotal > 27)
+            if (!handled && StandSerialClass.numTotal > 27)
             {
                 if (sp != null && sp.IsOpen)
                 {

@@ -238,12 +238,12 @@ namespace 数字电源控制系统_Dll
         private void processReceived(SocketAsyncEventArgs e)
         {
             // Only replies of exactly 35 bytes are parsed, matching the highest index (34) read in
-            // AddIPInfoTodataGrid; anything else is ignored. Receiving continues only after a
+            // ParseIPBlock; anything else is ignored. Receiving continues only after a
             // receive that succeeded, so it stops once its socket is closed.
             if ((e.BytesTransferred > 0) && (e.SocketError == SocketError.Success) && e.BytesTransferred == 35)
             {
                 
-                IPBlock ipInfo = AddIPInfoTodataGrid(e.Buffer, LocalIP);
+                IPBlock ipInfo = ParseIPBlock(e.Buffer, LocalIP);
 
                 // Raised on a socket completion thread; a handler that updates UI has to marshal
                 // to the dispatcher itself.
@@ -293,7 +293,7 @@ namespace 数字电源控制系统_Dll
         /// </summary>
         /// <param name="p"></param>
         /// <param name="LocalIPIn"></param>
-        private IPBlock AddIPInfoTodataGrid(Byte[] p, IPAddress LocalIPIn)
+        private IPBlock ParseIPBlock(Byte[] p, IPAddress LocalIPIn)
         {
             IPBlock info = new IPBlock();
 

@@ -153,7 +153,7 @@ namespace BX_Util
         /// This turns the "false" marker back into "true". getValue then never switches to
         /// per-channel mode and applies every element to all four channels in document order.
         /// </summary>
-        public static void ResumeConfonfig()
+        public static void ResumeConfig()
         {
             try
             {
