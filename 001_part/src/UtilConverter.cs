@@ -245,8 +245,8 @@ namespace 数字电源控制系统
             string code = "";
             for (int i = 0; i < str.Length; i++)
             {
-                char num = str[i];
-                UtilConverter.ASCITOHex(num + "", out value);
+                char ch = str[i];
+                UtilConverter.ASCITOHex(ch + "", out value);
                 code += value;
             }
             int normalLength = (8 - code.Length) / 2;
